@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using AutoGraphUI;
+using System.Drawing;
+
+using Grasshopper;
+using Grasshopper.Kernel;
+using Grasshopper.Plugin;
+using Rhino;
+using Grasshopper.Kernel.Special;
+using Grasshopper.Kernel.Attributes;
+using Grasshopper.GUI;
+using Grasshopper.Kernel.Parameters.Hints;
+using System.Windows.Forms;
+using Grasshopper.Kernel.Data;
+using HF_TidyCanvas.Classes;
+
+namespace HF_TidyCanvas.Component.Canvas
+{
+    /// <summary>
+    /// Hidden button component that aligns the selected parameters horizontally.
+    /// </summary>
+    public class Component_AlignSelectedParams : HF_ButtonComponent
+    {
+        public Component_AlignSelectedParams()
+          : base("Align Params", "Align",
+              "Align selected parameters to be horizontal",
+              "Canvas", "Tidy")
+        {
+        }
+
+        public override GH_Exposure Exposure
+        {
+            get
+            {
+                //Set this to GH_Exposure.hidden to prevent this component from showing up
+
+                return GH_Exposure.hidden;
+            }
+        }
+
+        protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+        {
+            pManager.AddBooleanParameter("Activate", "A", "Set to TRUE to activate", GH_ParamAccess.item);
+            pManager[0].Optional = true;
+        }
+
+        protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+        {
+            pManager.Register_StringParam("Messages", "M", "Optional Messages", GH_ParamAccess.list);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            
+            // The built-in button fires the action directly; otherwise the Activate input must be
+            // present and true.
+            if (!ButtonActivate())
+            {
+                bool activate = false;
+                if (!DA.GetData("Activate", ref activate)) { return; }
+                if (!activate) { return; }
+            }
+
+            // All the aligning happens in the helper; this component only gates it.
+            HF_AlignSelectedParams.AlignSelectedParms();
+
+            // Redraws the canvas so the moved objects show without waiting for another repaint.
+            Instances.ActiveCanvas.Refresh();
+        }
+
+
+        /// <summary>
+        /// Provides an Icon for every component that will be visible in the User Interface.
+        /// Icons need to be 24x24 pixels.
+        /// </summary>
+        protected override System.Drawing.Bitmap Icon
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Each component must have a unique Guid to identify it. 
+        /// It is vital this Guid doesn't change otherwise old ghx files 
+        /// that use the old ID will partially fail during loading.
+        /// </summary>
+        public override Guid ComponentGuid
+        {
+            get { return new Guid("{2227a6ae-0aba-4480-adc9-6159fdd1a686}"); }
+        }
+    }
+
+}
