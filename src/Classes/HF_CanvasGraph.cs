@@ -7,7 +7,6 @@ using Grasshopper.Kernel;
 using Grasshopper.GUI.Canvas;
 
 
-using QuickGraph;
 using Grasshopper.Kernel.Undo;
 using Grasshopper.Kernel.Undo.Actions;
 using Grasshopper.Kernel.Special;

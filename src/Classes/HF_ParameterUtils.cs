@@ -7,7 +7,6 @@ using System.Linq;
 using Grasshopper;
 using System.Drawing;
 using Grasshopper.Kernel.Undo.Actions;
-using Grasshopper.GUI.Gradient;
 using Grasshopper.Kernel.Undo;
 using System.Windows.Forms;
 using AutoGraph;

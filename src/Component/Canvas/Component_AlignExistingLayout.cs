@@ -7,11 +7,8 @@ using System.Drawing;
 
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.GUI;
-using Grasshopper.Plugin;
-using Rhino;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;

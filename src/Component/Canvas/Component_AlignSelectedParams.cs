@@ -5,14 +5,10 @@ using System.Drawing;
 
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Plugin;
-using Rhino;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Attributes;
 using Grasshopper.GUI;
-using Grasshopper.Kernel.Parameters.Hints;
 using System.Windows.Forms;
-using Grasshopper.Kernel.Data;
 using HF_TidyCanvas.Classes;
 
 namespace HF_TidyCanvas.Component.Canvas

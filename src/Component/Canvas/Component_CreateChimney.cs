@@ -5,15 +5,11 @@ using System.Drawing;
 
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.GUI;
-using Grasshopper.Plugin;
-using Rhino;
 using Grasshopper.Kernel.Special;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel.Types;
-using Grasshopper.Kernel.Parameters.Hints;
 using Grasshopper.Kernel.Attributes;
 using System.Windows.Forms;
 using HF_TidyCanvas.Classes;

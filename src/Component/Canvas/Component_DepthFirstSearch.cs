@@ -6,8 +6,6 @@ using System.Drawing;
 
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Plugin;
-using Rhino;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Attributes;
 using Grasshopper.GUI;

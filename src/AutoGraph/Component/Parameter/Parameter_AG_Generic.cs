@@ -8,10 +8,8 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.GUI.Canvas;
-using Grasshopper.Kernel.Parameters.Hints;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Grasshopper.Documentation;
 
 
 namespace AutoGraph.Component.Parameter

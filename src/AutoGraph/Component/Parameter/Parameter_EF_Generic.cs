@@ -6,7 +6,6 @@ using System.Linq;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Attributes;
-using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
 
 namespace AutoGraph.Component.Parameter
