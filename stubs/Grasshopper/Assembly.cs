@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace Grasshopper.Kernel
 {
-    public enum GH_LoadingInstruction { Proceed, Abort }
+    public enum GH_LoadingInstruction { Proceed }
 
     /// <summary>The host calls PriorityLoad on each of these before it loads the components.</summary>
     public abstract class GH_AssemblyPriority

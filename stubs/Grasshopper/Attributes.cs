@@ -60,7 +60,6 @@ namespace Grasshopper.Kernel.Attributes
         /// <summary>Draws the bounds as a capsule with the nickname on the objects channel.</summary>
         protected virtual void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
         {
-            if (channel != GH_CanvasChannel.Objects) return;
             var box = GH_Convert.ToRectangle(Bounds);
             using (var capsule = GH_Capsule.CreateTextCapsule(box, box, GH_Palette.Normal, Owner.NickName, 3, 0))
                 capsule.Render(graphics, Selected, false, false);
@@ -134,7 +133,6 @@ namespace Grasshopper.Kernel.Attributes
         protected override void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
         {
             base.Render(canvas, graphics, channel);
-            if (channel != GH_CanvasChannel.Objects) return;
             foreach (var param in Owner.Params.Input) graphics.DrawString(param.NickName, SystemFonts.DefaultFont, Brushes.Black, param.Attributes.Bounds.Location);
             foreach (var param in Owner.Params.Output) graphics.DrawString(param.NickName, SystemFonts.DefaultFont, Brushes.Black, param.Attributes.Bounds.Location);
         }

@@ -8,9 +8,9 @@ using Grasshopper.Kernel.Special;
 
 namespace Grasshopper.GUI.Canvas
 {
-    public enum GH_CanvasChannel { Groups, Wires, Objects }
+    public enum GH_CanvasChannel { Objects }
 
-    public enum GH_ObjectResponse { Ignore, Capture, Release, Handled }
+    public enum GH_ObjectResponse { Ignore, Capture, Handled }
 
     public enum GH_Palette { Normal, Grey, White }
 
@@ -24,13 +24,11 @@ namespace Grasshopper.GUI.Canvas
 
     public class GH_CanvasDocumentChangedEventArgs : EventArgs
     {
-        public GH_CanvasDocumentChangedEventArgs(GH_Document oldDocument, GH_Document newDocument)
+        public GH_CanvasDocumentChangedEventArgs(GH_Document newDocument)
         {
-            OldDocument = oldDocument;
             NewDocument = newDocument;
         }
 
-        public GH_Document OldDocument { get; }
         public GH_Document NewDocument { get; }
     }
 
@@ -63,7 +61,7 @@ namespace Grasshopper.GUI.Canvas
                 if (old == value) return;
                 document = value;
                 old?.NotifyContextChanged(GH_DocumentContext.Unloaded);
-                DocumentChanged?.Invoke(this, new GH_CanvasDocumentChangedEventArgs(old, value));
+                DocumentChanged?.Invoke(this, new GH_CanvasDocumentChangedEventArgs(value));
                 value?.NotifyContextChanged(GH_DocumentContext.Loaded);
                 Refresh();
             }

@@ -77,7 +77,7 @@ namespace Grasshopper.Kernel
 
             protected int Add(string name, string nickname, string description, GH_ParamAccess access, params object[] defaults)
             {
-                var param = new Param_GenericObject { Name = name, NickName = nickname, Description = description, Access = access, Owner = Owner };
+                var param = new Param_GenericObject { Name = name, NickName = nickname, Description = description, Owner = Owner };
                 param.Data.AddRange(defaults);
                 List.Add(param);
                 return List.Count - 1;

@@ -8,17 +8,15 @@ using Grasshopper.Kernel.Undo;
 
 namespace Grasshopper.Kernel
 {
-    public enum GH_DocumentContext { Unknown, Loaded, Unloaded }
+    public enum GH_DocumentContext { Loaded, Unloaded }
 
     public class GH_DocContextEventArgs : EventArgs
     {
-        public GH_DocContextEventArgs(GH_Document document, GH_DocumentContext context)
+        public GH_DocContextEventArgs(GH_DocumentContext context)
         {
-            Document = document;
             Context = context;
         }
 
-        public GH_Document Document { get; }
         public GH_DocumentContext Context { get; }
     }
 
@@ -113,7 +111,7 @@ namespace Grasshopper.Kernel
 
         internal void NotifyContextChanged(GH_DocumentContext context)
         {
-            ContextChanged?.Invoke(this, new GH_DocContextEventArgs(this, context));
+            ContextChanged?.Invoke(this, new GH_DocContextEventArgs(context));
         }
     }
 
@@ -121,9 +119,6 @@ namespace Grasshopper.Kernel
     {
         public GH_DocumentIO(GH_Document document)
         {
-            Document = document;
         }
-
-        public GH_Document Document { get; }
     }
 }

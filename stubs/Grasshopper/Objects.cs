@@ -6,19 +6,17 @@ using System.Windows.Forms;
 
 namespace Grasshopper.Kernel
 {
-    public enum GH_Exposure { primary, secondary, tertiary, hidden }
+    public enum GH_Exposure { primary, hidden }
 
-    public enum GH_ObjectEventType { NickName, Name, Sources, Layout }
+    public enum GH_ObjectEventType { NickName, Name, Sources }
 
     public class GH_ObjectChangedEventArgs : EventArgs
     {
         public GH_ObjectChangedEventArgs(IGH_DocumentObject sender, GH_ObjectEventType type)
         {
-            Sender = sender;
             Type = type;
         }
 
-        public IGH_DocumentObject Sender { get; }
         public GH_ObjectEventType Type { get; }
     }
 
@@ -29,8 +27,6 @@ namespace Grasshopper.Kernel
         Guid InstanceGuid { get; }
         string Name { get; set; }
         string NickName { get; set; }
-        string Description { get; set; }
-        Guid ComponentGuid { get; }
         IGH_Attributes Attributes { get; }
         void AddedToDocument(GH_Document document);
         void AppendAdditionalMenuItems(ToolStripDropDown menu);

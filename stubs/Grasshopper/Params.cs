@@ -6,7 +6,7 @@ using Grasshopper.Kernel.Types;
 
 namespace Grasshopper.Kernel
 {
-    public enum GH_ParamKind { unknown, floating, input, output }
+    public enum GH_ParamKind { floating, input, output }
 
     public enum GH_ParamAccess { item, list, tree }
 
@@ -18,7 +18,6 @@ namespace Grasshopper.Kernel
         GH_ParamKind Kind { get; }
         string TypeName { get; }
         bool Optional { get; set; }
-        GH_ParamAccess Access { get; set; }
         List<object> Data { get; }
         void AddSource(IGH_Param source);
         void AddSource(IGH_Param source, int index);
@@ -42,7 +41,6 @@ namespace Grasshopper.Kernel
         public int SourceCount => sources.Count;
         public bool Optional { get; set; }
         public bool Hidden { get; set; }
-        public GH_ParamAccess Access { get; set; }
         public List<object> Data { get; } = new List<object>();
         public abstract string TypeName { get; }
 

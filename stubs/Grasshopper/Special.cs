@@ -56,10 +56,8 @@ namespace Grasshopper.Kernel
     {
         public GH_RelevantObjectData(PointF point)
         {
-            Point = point;
         }
 
-        public PointF Point { get; }
         public IGH_DocumentObject Object { get; private set; }
 
         public void CreateObjectData(IGH_DocumentObject obj)

@@ -22,7 +22,6 @@ namespace Grasshopper.Kernel.Undo
 
         public string Name { get; }
         public int ActionCount => actions.Count;
-        public IList<IGH_UndoAction> Actions => actions.AsReadOnly();
 
         public void AddAction(IGH_UndoAction action)
         {
