@@ -25,12 +25,12 @@ namespace Example
             var editor = new GH_DocumentEditor();
             var doc = new GH_Document();
 
-            var number = Add(doc, new Param_GenericObject { NickName = "Width" }, 60, 80);
-            var text = Add(doc, new Param_GenericObject { NickName = "Label" }, 60, 160);
+            var number = Add(doc, new Param_GenericObject { Name = "Width", NickName = "Width" }, 60, 80);
+            var text = Add(doc, new Param_GenericObject { Name = "Label", NickName = "Label" }, 60, 160);
             var insert = Add(doc, new Component_InsertDescriptionComponents(), 260, 110);
             var chimney = Add(doc, new Component_CreateChimney(), 260, 260);
             var description = Add(doc, new Parameter_AG_Generic(), 470, 100);
-            var result = Add(doc, new Param_GenericObject { NickName = "Result" }, 640, 200);
+            var result = Add(doc, new Param_GenericObject { Name = "Result", NickName = "Result" }, 640, 200);
             var order = Add(doc, new Component_DepthFirstSearch(), 470, 330);
 
             insert.Params.Input[0].AddSource(number);
