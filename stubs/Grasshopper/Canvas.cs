@@ -67,7 +67,7 @@ namespace Grasshopper.GUI.Canvas
             }
         }
 
-        public PointF ToCanvas(Point client)
+        private PointF ToCanvas(Point client)
         {
             return new PointF((client.X - Width / 2f) / Viewport.Zoom + Viewport.MidPoint.X, (client.Y - Height / 2f) / Viewport.Zoom + Viewport.MidPoint.Y);
         }
@@ -99,7 +99,8 @@ namespace Grasshopper.GUI.Canvas
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            var attributes = AttributesAt(ToCanvas(e.Location));
+            var point = ToCanvas(e.Location);
+            var attributes = AttributesAt(point);
             if (attributes == null)
             {
                 document?.DeselectAll();
@@ -112,7 +113,7 @@ namespace Grasshopper.GUI.Canvas
             }
             else
             {
-                var response = attributes.RespondToMouseDown(this, new GH_CanvasMouseEvent(e.Button, ToCanvas(e.Location)));
+                var response = attributes.RespondToMouseDown(this, new GH_CanvasMouseEvent(e.Button, point));
                 if (response == GH_ObjectResponse.Capture) captured = attributes;
                 if (response == GH_ObjectResponse.Ignore)
                 {
@@ -126,15 +127,17 @@ namespace Grasshopper.GUI.Canvas
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
-            var attributes = captured ?? AttributesAt(ToCanvas(e.Location));
+            var point = ToCanvas(e.Location);
+            var attributes = captured ?? AttributesAt(point);
             captured = null;
-            attributes?.RespondToMouseUp(this, new GH_CanvasMouseEvent(e.Button, ToCanvas(e.Location)));
+            attributes?.RespondToMouseUp(this, new GH_CanvasMouseEvent(e.Button, point));
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            AttributesAt(ToCanvas(e.Location))?.RespondToMouseDoubleClick(this, new GH_CanvasMouseEvent(e.Button, ToCanvas(e.Location)));
+            var point = ToCanvas(e.Location);
+            AttributesAt(point)?.RespondToMouseDoubleClick(this, new GH_CanvasMouseEvent(e.Button, point));
         }
     }
 
