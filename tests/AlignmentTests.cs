@@ -1,4 +1,8 @@
 using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Grasshopper.GUI;
+using Grasshopper.GUI.Canvas;
 using HF_TidyCanvas.Component.Canvas;
 using Xunit;
 
@@ -34,6 +38,13 @@ namespace HF_TidyCanvas.Tests
             var source = Host.Param(doc, "In", 0, 0);
             comp.Params.Input[0].AddSource(source);
             comp.Attributes.Selected = true;
+            var bounds = button.Attributes.Bounds;
+            var canvas = Grasshopper.Instances.ActiveCanvas;
+
+            button.Attributes.RespondToMouseDown(canvas, new GH_CanvasMouseEvent(MouseButtons.Left, new PointF(bounds.X + bounds.Width / 2, bounds.Bottom - 11)));
+            Assert.Equal(GH_ObjectResponse.Release, button.Attributes.RespondToMouseUp(canvas, new GH_CanvasMouseEvent(MouseButtons.Left, new PointF(bounds.Right + 50, bounds.Bottom))));
+            button.ExpireSolution(true);
+            Assert.Equal(0, source.Attributes.Pivot.Y);
 
             Host.PressButton(button);
 
@@ -112,15 +123,18 @@ namespace HF_TidyCanvas.Tests
             var button = Host.Add(doc, new Component_CreateChimney(), 0, 400);
             var source = Host.Param(doc, "S", 0, 0);
             var root = Host.Param(doc, "R", 200, 0);
-            var target = Host.Param(doc, "T", 600, 50);
+            var first = Host.Param(doc, "T1", 600, 50);
+            var second = Host.Param(doc, "T2", 550, 100);
             root.AddSource(source);
-            target.AddSource(root);
-            root.Attributes.Selected = target.Attributes.Selected = true;
+            first.AddSource(root);
+            second.AddSource(Host.Param(doc, "Other", 0, 100));
+            second.AddSource(root);
+            root.Attributes.Selected = first.Attributes.Selected = second.Attributes.Selected = true;
 
             Host.PressButton(button);
 
             Assert.Equal(225, root.Attributes.Bounds.Right);
-            Assert.Equal(575, target.Attributes.Bounds.Left);
+            Assert.Equal(new[] { 575f, 575f }, new[] { first, second }.Select(t => t.Attributes.Bounds.Left));
         }
     }
 }

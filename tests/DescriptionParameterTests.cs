@@ -113,24 +113,27 @@ namespace HF_TidyCanvas.Tests
         }
 
         [Fact]
-        public void RenamingAnOldDescriptionTakesItsSourcesNameForTheInputsDownstream()
+        public void WiringAnOldDescriptionTakesItsSourcesNameAndARenameReachesOnlyTheDescriptionsDownstream()
         {
             var doc = Host.NewDocument();
             var source = Host.Add(doc, new Parameter_EF_Generic(), 0, 0, "Speed");
             var description = Host.Add(doc, new Parameter_EF_Generic(), 100, 0);
+            var next = Host.Add(doc, new Parameter_EF_Generic(), 200, 0);
             var comp = Host.Add(doc, new Component_CreateChimney(), 300, 0);
+
             description.AddSource(source);
+            next.AddSource(description);
             comp.Params.Input[0].AddSource(description);
 
-            description.NickName = "Other";
+            Assert.Equal(new[] { "Speed", "Speed" }, new[] { description.NickName, next.NickName });
 
-            Assert.Equal("Speed", description.NickName);
-            Assert.Equal("Speed", comp.Params.Input[0].NickName);
+            source.NickName = "Velocity";
 
-            source.NickName = "";
+            Assert.Equal(new[] { "Velocity", "Velocity" }, new[] { description.NickName, next.NickName });
+            Assert.Equal("A", comp.Params.Input[0].NickName);
+
             description.NickName = "Other";
-            Assert.Equal("Other", description.NickName);
-            Assert.Equal("Speed", comp.Params.Input[0].NickName);
+            Assert.Equal("Velocity", description.NickName);
         }
 
         [Fact]
@@ -143,6 +146,7 @@ namespace HF_TidyCanvas.Tests
 
             var copy = Assert.IsType<Parameter_EF_Generic>(Assert.Single(description.Recipients));
             Assert.Equal(new PointF(250, 100), copy.Attributes.Pivot);
+            Assert.Equal("Speed", copy.NickName);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace HF_TidyCanvas.Tests
             var bounds = comp.Attributes.Bounds;
             var button = new GH_CanvasMouseEvent(MouseButtons.Left, new PointF(bounds.X + bounds.Width / 2, bounds.Bottom - 11));
             Assert.Equal(GH_ObjectResponse.Capture, comp.Attributes.RespondToMouseDown(Instances.ActiveCanvas, button));
-            comp.Attributes.RespondToMouseUp(Instances.ActiveCanvas, button);
+            Assert.Equal(GH_ObjectResponse.Release, comp.Attributes.RespondToMouseUp(Instances.ActiveCanvas, button));
         }
 
         /// <summary>Clicks the plug-in's menu item, then lets the document run the solution it scheduled.</summary>

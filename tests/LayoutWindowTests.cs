@@ -101,7 +101,7 @@ namespace HF_TidyCanvas.Tests
             Assert.All(inserted, d => Assert.Equal("Messages", d.NickName));
             Assert.Equal(new PointF(110 + inserted[0].Attributes.Bounds.Width / 2, 20), inserted[0].Attributes.Pivot);
             Assert.Equal(new PointF(210 + inserted[1].Attributes.Bounds.Width / 2, 50), inserted[1].Attributes.Pivot);
-            Assert.Equal(2, record.ActionCount);
+            Assert.Equal(4, record.ActionCount);
         }
     }
 }

@@ -81,6 +81,8 @@ namespace HF_TidyCanvas.Tests
         public void GetConnectedObjectsListsTheLinksBetweenGroupedComponents()
         {
             var (doc, tool, first, second) = GroupedPair(new Component_GetConnectingComponents(), 100);
+            var again = Host.Add(doc, new GH_Group(), 0, 0);
+            foreach (var member in new[] { first, tool }) again.AddObject(member);
             doc.NewSolution(false);
 
             Assert.Equal(new object[] { first.InstanceGuid.ToString() }, tool.Params.Output[0].Data);

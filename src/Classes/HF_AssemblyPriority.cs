@@ -205,34 +205,37 @@ namespace HF_TidyCanvas.Classes
       GH_Document doc = Instances.ActiveCanvas.Document;
 
       // Edits that change wiring run through ScheduleSolution with a 1 ms delay, so they happen in
-      // the document's solution callback and not inside the click.
-      doc.ScheduleSolution(1, HF_DescriptionManager.RemoveSelectedParameters);
+      // the document's solution callback and not inside the click. Without a document nothing
+      // runs.
+      doc?.ScheduleSolution(1, HF_DescriptionManager.RemoveSelectedParameters);
     }
 
     static void InsertLeftClick(object sender, EventArgs e)
     {
       GH_Document doc = Instances.ActiveCanvas.Document;
-      doc.ScheduleSolution(1, HF_DescriptionManager.InsertDescriptionsLeft);
+      doc?.ScheduleSolution(1, HF_DescriptionManager.InsertDescriptionsLeft);
     }
     static void InsertRightClick(object sender, EventArgs e)
     {
       GH_Document doc = Instances.ActiveCanvas.Document;
 
-      doc.ScheduleSolution(1, HF_DescriptionManager.InsertDescriptionsRight);
+      doc?.ScheduleSolution(1, HF_DescriptionManager.InsertDescriptionsRight);
     }
     static void InsertCompClick(object sender, EventArgs e)
     {
       GH_Document doc = Instances.ActiveCanvas.Document;
 
-      doc.ScheduleSolution(1, HF_DescriptionManager.InsertDescriptionsComponent);
+      doc?.ScheduleSolution(1, HF_DescriptionManager.InsertDescriptionsComponent);
     }
 
     static void AlignCompParmsClick(object sender, EventArgs e)
     {
+      if (Instances.ActiveCanvas.Document == null) return;
       HF_AlignComponentParam.AlignComponentsConnections(true);
     }
     static void AlignConnParmsClick(object sender, EventArgs e)
     {
+      if (Instances.ActiveCanvas.Document == null) return;
       HF_AlignSelectedParams.AlignSelectedParms();
       // Alignment changes pivots only, so the canvas is redrawn to show them.
       Instances.ActiveCanvas.Refresh();

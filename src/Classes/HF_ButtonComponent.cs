@@ -142,7 +142,14 @@ namespace HF_TidyCanvas.Classes
                     Owner.ExpireSolution(true);
                     Activate = false;
                     sender.Refresh();
-                    return Grasshopper.GUI.Canvas.GH_ObjectResponse.Handled;
+                    return Grasshopper.GUI.Canvas.GH_ObjectResponse.Release;
+                }
+                // A press released outside the button is dropped without a solve.
+                if (Activate)
+                {
+                    Activate = false;
+                    sender.Refresh();
+                    return Grasshopper.GUI.Canvas.GH_ObjectResponse.Release;
                 }
             }
             return base.RespondToMouseUp(sender, e);

@@ -125,11 +125,12 @@ namespace HF_TidyCanvas.Classes
                 if (!parents.Any()) objs.Add(obj);
                 foreach (var down in parents)
                 {
+                    // The object is added once, at its first parent that is a root.
                     if (RootObjects.Contains(down))
+                    {
                         objs.Add(obj);
-                    // Only the first parent is tested, because the loop always breaks after one
-                    // step.
-                    break;
+                        break;
+                    }
                 }
 
             }
@@ -179,7 +180,8 @@ namespace HF_TidyCanvas.Classes
 
 
                 // check component on the right
-                float minTRXvalue = TargetRecipients.Min(s => s.Attributes.Bounds.Left);
+                // Targets without recipients leave the right column at its outmost border.
+                float minTRXvalue = TargetRecipients.Select(s => s.Attributes.Bounds.Left).DefaultIfEmpty(float.MaxValue).Min();
                 float maxTXvalue = TargetObjects.Max(s => s.Attributes.Bounds.Width);
                 maxX = minTRXvalue - maxTXvalue - Spacing;
 

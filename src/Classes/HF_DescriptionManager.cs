@@ -293,8 +293,6 @@ namespace HF_TidyCanvas.Classes
 
             // build new object and move it to the right of the selected parameter
             IGH_Param newObj = AddParam(inputParm, false, pt, insertRoutingsUndoRecord);
-            // No wire action is recorded for outputParm in this method, so undo for the rewiring
-            // below relies on whatever the AddParam record covers.
             newObj.AddSource(inputParm);
             // apply the custnickname to the parameter if it  has one
             if (custNickname != string.Empty)
@@ -304,6 +302,9 @@ namespace HF_TidyCanvas.Classes
             // connect the original parameter's wire to the new parameter and pass the port id to the output parameter
             int wireId = outputParm.Sources.IndexOf(inputParm);
 
+            // The wire action captures outputParm's sources before the rewiring, so undo restores
+            // the original wire.
+            if (insertRoutingsUndoRecord != null) insertRoutingsUndoRecord.AddAction(new GH_WireAction(outputParm));
             outputParm.RemoveSource(inputParm);
             outputParm.AddSource(newObj, wireId);
 
@@ -404,12 +405,11 @@ namespace HF_TidyCanvas.Classes
                 // get the id of the parm we are removing
                 int id = pr.Sources.IndexOf(parm);
                 // For each source, AddSource inserts it at id, and then RemoveSource drops parm.
-                // With several sources, the later ones go in at the same id, so the order they end
-                // up in depends on that position shifting.
+                // Each later source goes in after the one before, so the sources keep their order.
                 foreach (IGH_Param pr1 in prms)
                 {
                     // add the souce to the recipient at the correct id
-                    pr.AddSource(pr1, id);
+                    pr.AddSource(pr1, id++);
                     // remove the old wire
                     pr.RemoveSource(parm);
                 }

@@ -10,7 +10,7 @@ namespace Grasshopper.GUI.Canvas
 {
     public enum GH_CanvasChannel { Objects }
 
-    public enum GH_ObjectResponse { Ignore, Capture, Handled }
+    public enum GH_ObjectResponse { Ignore, Capture, Handled, Release }
 
     public enum GH_Palette { Normal, Grey, White }
 
@@ -129,8 +129,8 @@ namespace Grasshopper.GUI.Canvas
             base.OnMouseUp(e);
             var point = ToCanvas(e.Location);
             var attributes = captured ?? AttributesAt(point);
-            captured = null;
-            attributes?.RespondToMouseUp(this, new GH_CanvasMouseEvent(e.Button, point));
+            // A capture holds until the captured object answers Release.
+            if (attributes?.RespondToMouseUp(this, new GH_CanvasMouseEvent(e.Button, point)) == GH_ObjectResponse.Release) captured = null;
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)

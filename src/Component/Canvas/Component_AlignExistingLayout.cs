@@ -108,7 +108,7 @@ namespace HF_TidyCanvas.Component.Canvas
                     GH_Group g = o as GH_Group;
 
                     // Only groups holding this component are processed; a component in two such
-                    // groups would throw on the duplicate dictionary Add.
+                    // groups is gathered once.
                     if (g.Objects().Exists(x => x.InstanceGuid == this.InstanceGuid))
                     {
                         foreach (IGH_DocumentObject o1 in g.Objects())
@@ -119,6 +119,7 @@ namespace HF_TidyCanvas.Component.Canvas
                                 {
                                     IGH_Component comp = o1 as IGH_Component;
 
+                                    if (components.ContainsKey(comp)) continue;
                                     components.Add(comp, comp.Attributes.Pivot.Y);
 
                                     bool noInputs = true;

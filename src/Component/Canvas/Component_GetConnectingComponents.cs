@@ -131,7 +131,6 @@ namespace HF_TidyCanvas.Component.Canvas
                 {
                     GH_Group g = o as GH_Group;
 
-                    // A component found in two qualifying groups would throw on the duplicate Add.
                     if (g.Objects().Exists(x => x.InstanceGuid == this.InstanceGuid))
                     {
                         foreach (IGH_DocumentObject o1 in g.Objects())
@@ -142,6 +141,8 @@ namespace HF_TidyCanvas.Component.Canvas
                                 {
                                     IGH_Component comp = o1 as IGH_Component;
                                     
+                                    // A component found in two qualifying groups is gathered once.
+                                    if (output.ContainsKey(comp)) continue;
                                     output.Add(comp, comp.Attributes.Pivot.X);
 
                                     string source = string.Empty;

@@ -59,9 +59,9 @@ namespace AutoGraph.Component.Parameter
 		{
 			get
 			{
-				// A fixed id lets saved documents find this type again. Changing it orphans
-				// existing instances.
-				Guid id = new Guid("{1F236B21-ABC9-4888-B622-98AFDF08D15F}");
+				// A fixed id lets saved documents find this type again. It differs from
+				// Parameter_AG_Generic's, so the host can load both types.
+				Guid id = new Guid("{55F9BBD7-057C-4DD5-B307-4E427D95C158}");
 				return id;
 			}
 		}
@@ -88,14 +88,14 @@ namespace AutoGraph.Component.Parameter
 
 		private void EF_Generic_ObjectChanged(IGH_DocumentObject sender, GH_ObjectChangedEventArgs e)
 		{
-			// A nickname edit pulls names from any kind of source. A name edit only pulls from
-			// another description.
+			// A change of sources pulls names from any kind of source. A nickname edit only pulls
+			// from another description.
 			switch (e.Type)
 			{
-				case GH_ObjectEventType.NickName:
+				case GH_ObjectEventType.Sources:
 					PropagateParamNames(this, _oldNick);
 					break;
-				case GH_ObjectEventType.Name:
+				case GH_ObjectEventType.NickName:
 					PropagateDescriptionNames(this, _oldNick);
 					break;
 			}
@@ -208,10 +208,11 @@ namespace AutoGraph.Component.Parameter
 		{
 			// and recurse names
 			string myparentsname = currParam.NickName;
-			// Only input recipients are renamed, and the walk recurses down each downstream chain.
+			// Only description recipients are renamed, and the walk recurses down each chain of
+			// descriptions.
 			foreach (var recip in currParam.Recipients)
 			{
-				if (recip.Kind.Equals(GH_ParamKind.input))
+				if (recip.TypeName == "EF_Data")
 				{
 					recip.NickName = currParam.NickName;
 					recip.Attributes.ExpireLayout();
