@@ -28,7 +28,7 @@ namespace HF_TidyCanvas.Classes
       // The handler removes itself first, so a later canvas never adds a second AutoGraph menu.
       Instances.CanvasCreated -= RegisterMenuItems;
 
-      GH_DocumentEditor editor = Grasshopper.Instances.DocumentEditor;
+      GH_DocumentEditor editor = Instances.DocumentEditor;
       if (editor != null)
       {
         CreateTidyMenu(editor, canvas);

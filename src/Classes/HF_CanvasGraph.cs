@@ -29,7 +29,7 @@ namespace HF_TidyCanvas.Classes
     /// </summary>
     public class HF_CanvasGraph : HF_ParameterUtils
     {    
-        public static Grasshopper.Kernel.Undo.GH_UndoRecord AddRoutePointsUndoRecord;
+        public static GH_UndoRecord AddRoutePointsUndoRecord;
         /// <summary>
         /// Returns null without opening a window when there is no document. Each handler is removed
         /// before it is added so that a repeat subscription on the same window cannot fire a
@@ -334,7 +334,7 @@ namespace HF_TidyCanvas.Classes
                     foreach (var recipient in output.Recipients)
                     {
                         IGH_DocumentObject target = GetTopLevel(recipient);
-                        var edge = EdgeString(obj, target, output as IGH_Param, recipient as IGH_Param);
+                        var edge = EdgeString(obj, target, output, recipient);
                         edges.Add(edge);
                     }
                 }
@@ -345,7 +345,7 @@ namespace HF_TidyCanvas.Classes
                 foreach (var recipient in param.Recipients)
                 {
                     var target = GetTopLevel(recipient);
-                    var edge = EdgeString(obj, target, param, recipient as IGH_Param);
+                    var edge = EdgeString(obj, target, param, recipient);
                     edges.Add(edge);
                 }
             }

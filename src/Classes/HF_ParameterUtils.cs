@@ -143,7 +143,7 @@ namespace HF_TidyCanvas.Classes
                 // position.
                 if (undoRecord != null)
                 {
-                    var action = new Grasshopper.Kernel.Undo.Actions.GH_PivotAction(parm);
+                    var action = new GH_PivotAction(parm);
                     undoRecord.AddAction(action);
                 }
 

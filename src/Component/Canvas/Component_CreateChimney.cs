@@ -74,7 +74,7 @@ namespace HF_TidyCanvas.Component.Canvas
             // The spacing value gates the run but is not passed to HF_Chimney.Run.
             if(!DA.GetData(1, ref spacing)) { return; }
 
-            HF_TidyCanvas.Classes.HF_Chimney.Run();
+            HF_Chimney.Run();
             
             // Repaints so the new layout is visible immediately.
             Instances.ActiveCanvas.Refresh();

@@ -8,7 +8,7 @@ using System;
 namespace HF_TidyCanvas.Component.Descriptions
 {
     // button
-    public class Component_InsertDescriptionComponents : HF_TidyCanvas.Classes.HF_ButtonComponent
+    public class Component_InsertDescriptionComponents : HF_ButtonComponent
     {
         public Component_InsertDescriptionComponents()
             : base("Insert Description Components", "InsDesComp",
@@ -45,7 +45,7 @@ namespace HF_TidyCanvas.Component.Descriptions
         {
             // A button press runs the action without reading the input. Without a press, the
             // optional input must be present and true.
-            if (!base.ButtonActivate())
+            if (!ButtonActivate())
             {
                 bool activate = false;
                 if (!DA.GetData("Activate", ref activate)) { return; }
@@ -54,7 +54,7 @@ namespace HF_TidyCanvas.Component.Descriptions
 
             // Inserting objects during a solution is deferred to a callback scheduled 1 ms later,
             // once the current solution ends.
-            base.OnPingDocument().ScheduleSolution(1,new GH_Document.GH_ScheduleDelegate(HF_DescriptionManager.InsertDescriptionsComponent));
+            OnPingDocument().ScheduleSolution(1, HF_DescriptionManager.InsertDescriptionsComponent);
         }
         #endregion
 

@@ -149,7 +149,7 @@ namespace AutoGraph.Component.Parameter
 
             // Despite the name, these are the downstream recipients; a new copy goes under the
             // lowest linked description among them.
-            var mySources = ((GH_Param<IGH_Goo>)this).Recipients;
+            var mySources = this.Recipients;
             if (mySources.Count > 0)
             {
                 List<float> mySourceYs = new List<float>();

@@ -246,7 +246,7 @@ namespace AutoGraph.Component.Parameter
 			float viewupX = newXOffset;
 			float viewupY = 0;
 
-			IList<IGH_Param> recipients = (this as IGH_Param).Recipients;
+			IList<IGH_Param> recipients = this.Recipients;
 
 			#region determine recipients
 
@@ -302,7 +302,7 @@ namespace AutoGraph.Component.Parameter
 
 			//set source
 			newParam.AddSource(this);
-			(newParam as IGH_Param).ExpireSolution(true);
+			newParam.ExpireSolution(true);
 
 			//move view
 			moveView(myCanvas, viewupX, viewupY);
@@ -325,7 +325,7 @@ namespace AutoGraph.Component.Parameter
 		private static IGH_Param AddParam(PointF myPt, GH_Canvas myCanvas, GH_Document grasshopperDocument)
 		{
 			//construct and initiate new EF Data
-			Parameter_EF_Generic efdata = new AutoGraph.Component.Parameter.Parameter_EF_Generic();
+			Parameter_EF_Generic efdata = new Parameter_EF_Generic();
 			// Hidden here as well, matching what AddedToDocument sets.
 			efdata.Hidden = true;
 			// The document is taken from the active canvas again rather than from the passed
