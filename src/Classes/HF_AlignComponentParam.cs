@@ -49,11 +49,8 @@ namespace HF_TidyCanvas.Classes
 			// loops thru all the selected components
 			foreach (GH_Component comp in components)
 			{
-				// instantiate the list of aligned parameters
-				var alignedParms = new List<IGH_Param>();
-
 				// align all the components input parameters to the right source and recipients
-				alignedParms = AlignComponentConnections(comp.Params.Input, Yonly, componentParamAlignUndoEvent);
+				var alignedParms = AlignComponentConnections(comp.Params.Input, Yonly, componentParamAlignUndoEvent);
 				// In Y-only mode the moved parameters are not spread out in X around the
 				// component; AlignParams is only given the 100 unit spacing when X alignment is
 				// on.

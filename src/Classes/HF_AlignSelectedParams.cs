@@ -19,7 +19,6 @@ namespace HF_TidyCanvas.Classes
       // Selected objects are first reduced to their roots, and alignment starts only from those.
       HF_DepthFirstSearch dFS = new HF_DepthFirstSearch(HF_ParameterUtils.SelectedObjects);
       List<IGH_DocumentObject> ngSelections = dFS.FindAllSelectedRoot();
-      List<IGH_Param> objs = ngSelections.OfType<IGH_Param>().ToList();
 
       AlignSelectedParms(ngSelections);
 
@@ -120,9 +119,6 @@ namespace HF_TidyCanvas.Classes
       // Distances are measured from the pivot, while AlignParams aligns to the bounds centre, so
       // the two can differ.
       float parentY = sourceParam.Attributes.Pivot.Y;
-
-      List<float> key = new List<float>();
-      List<IGH_Param> val = new List<IGH_Param>();
 
       // SortedDictionary keeps keys ascending, so the first value is the nearest recipient.
       SortedDictionary<float, IGH_Param> parmDic = new SortedDictionary<float, IGH_Param>();
@@ -227,8 +223,6 @@ namespace HF_TidyCanvas.Classes
     /// </summary>
     static bool IsComponentInput(IGH_Param parm)
     {
-      bool isInput = false;
-
       foreach (IGH_Param p in parm.Recipients)
       {
         if (p.Kind != GH_ParamKind.floating)
@@ -236,7 +230,7 @@ namespace HF_TidyCanvas.Classes
           return true;
         }
       }
-      return isInput;
+      return false;
 
     }
 

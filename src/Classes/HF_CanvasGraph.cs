@@ -83,10 +83,9 @@ namespace HF_TidyCanvas.Classes
             MainWindow mainWindow = sender as MainWindow;
             var doc = mainWindow.Doc;
             var verticesNames = mainWindow.Vertices;
-            var objs = new List<IGH_DocumentObject>();
             // Only the objects named by the window's vertices are aligned, not the current canvas
             // selection.
-            objs = GetObjectsFromVertices(verticesNames, doc);
+            var objs = GetObjectsFromVertices(verticesNames, doc);
             var comps = HF_ParameterUtils.GetComponentsFromObjects(objs);
             HF_AlignComponentParam.AlignComponentsConnections(comps,true);
 
@@ -206,7 +205,6 @@ namespace HF_TidyCanvas.Classes
             // For a top-left of (100, 50) and a size of 80 by 40, the center is (140, 70). With a
             // pivot Y of 60 the center-pivot distance is -10.
             if (obj is null) return null;
-            var nodeString = string.Empty;
             var guid = obj.InstanceGuid.ToString();
             string nickName = GetObjectNickName(obj);
             var layoutWidth = obj.Attributes.Bounds.Width.ToString();
@@ -230,7 +228,6 @@ namespace HF_TidyCanvas.Classes
         private static string GetNodeString(IGH_DocumentObject obj)
         {
             if (obj is null) return null;
-            var nodeString = string.Empty;
             var guid = obj.InstanceGuid.ToString();
             string nickName = GetObjectNickName(obj);
             var layoutWidth = obj.Attributes.Bounds.Width.ToString();
@@ -242,7 +239,7 @@ namespace HF_TidyCanvas.Classes
             var layoutCenterPivot = pivot.Y - center.Y; // the distance between the pivot and the center of the rectangle
             var layoutClearance = DoesObjectNeedClearance(obj);
 
-            nodeString = string.Format("{0},{1},{2},{3}, {4}, {5}, {6}", guid, nickName, layoutHeight, layoutWidth, layoutHalfHeight, layoutCenterPivot, layoutClearance.ToString());
+            var nodeString = string.Format("{0},{1},{2},{3}, {4}, {5}, {6}", guid, nickName, layoutHeight, layoutWidth, layoutHalfHeight, layoutCenterPivot, layoutClearance.ToString());
 
             return nodeString;
 
@@ -273,11 +270,10 @@ namespace HF_TidyCanvas.Classes
 
         private PointF GetObjectCenter(IGH_DocumentObject obj)
         {
-            var center = new PointF();
             var rect = obj.Attributes.Bounds;
             var pivot = rect.Location;
 
-            center = new PointF(pivot.X + rect.Width / 2, pivot.Y + rect.Height / 2);
+            var center = new PointF(pivot.X + rect.Width / 2, pivot.Y + rect.Height / 2);
             return center;
         }
         private static string GetObjectNickName(IGH_DocumentObject obj)

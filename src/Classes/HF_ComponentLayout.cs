@@ -80,7 +80,6 @@ namespace HF_TidyCanvas.Classes
         {
             //go through the variables
             List<IGH_DocumentObject> objects = new List<IGH_DocumentObject>();
-            List<PointF> desiredPositions = new List<PointF>();
             List<PointF> originalPositions = new List<PointF>();
             float X, Y;
             PointF pt;
@@ -193,7 +192,6 @@ namespace HF_TidyCanvas.Classes
                 List<string> guidParamBanks = new List<string>();
                 List<string> descriptions = new List<string>();
                 List<string> ids = new List<string>();
-                List<System.Drawing.PointF> aligned = new List<System.Drawing.PointF>();
 
                 string[] valuesFromKey = collection.GetValues(i);
 
@@ -232,9 +230,7 @@ namespace HF_TidyCanvas.Classes
                 }
 
 
-                var descriptors = HF_DescriptionManager.InsertDescriptionsPoints(doc, pointf, guidBanks, guidParamBanks, descriptions, ids, nodeAlignment, moveVector, insertRoutingsUndoRecord);
-
-                AutoGraphUI.PocEdge edge = mainWindow.GraphLayedOut.Graph.Edges.FirstOrDefault(x => x.ID == collection.AllKeys[i]);
+                HF_DescriptionManager.InsertDescriptionsPoints(doc, pointf, guidBanks, guidParamBanks, descriptions, ids, nodeAlignment, moveVector, insertRoutingsUndoRecord);
             }
 
 
@@ -251,8 +247,6 @@ namespace HF_TidyCanvas.Classes
         /// </summary>
         public static void RemoveRouteDescriptionsFromGraph(AutoGraphUI.MainWindow mainWindow)
         {
-            GH_Document doc = mainWindow.Doc;
-            AutoGraphUI.PocGraphLayout graph = mainWindow.GraphLayedOut;
             NameValueCollection collection = mainWindow.CollRoutePoints;
 
 

@@ -29,8 +29,7 @@ namespace HF_TidyCanvas.Classes
             GH_UndoRecord undoRecord = new GH_UndoRecord("Insert descriptions components");
             foreach (GH_Component comp in components)
             {
-                List<IGH_Param> alignedParms = new List<IGH_Param>();
-                alignedParms = InsertDescriptionLeft(comp.Params.Input, undoRecord);
+                List<IGH_Param> alignedParms = InsertDescriptionLeft(comp.Params.Input, undoRecord);
                 // The offset is 40, and null is passed for the undo record, so this spacing pass
                 // is not undoable. Undo restores the inserted objects and wiring only.
                 AlignParams(comp, alignedParms, true, 40, null);
@@ -50,16 +49,14 @@ namespace HF_TidyCanvas.Classes
             float descriptionOffset = -60;
             OnlyConnected = true;
             UpdateSelection();
-            List<IGH_Param> insertedParams = new List<IGH_Param>();
             GH_UndoRecord undoRecord = new GH_UndoRecord("Insert descriptions left");
             // add description input to selected parameters
-            insertedParams = InsertDescriptionLeft(GetSelectedParameters(), undoRecord);
+            List<IGH_Param> insertedParams = InsertDescriptionLeft(GetSelectedParameters(), undoRecord);
             OffsetParams(insertedParams, descriptionOffset);
             // add description input to all inputs of selected components
             foreach (GH_Component comp in GetSelectedComponents())
             {
-                List<IGH_Param> alignedParms = new List<IGH_Param>();
-                alignedParms = InsertDescriptionLeft(comp.Params.Input, undoRecord);
+                List<IGH_Param> alignedParms = InsertDescriptionLeft(comp.Params.Input, undoRecord);
                 AlignParams(comp, alignedParms, true, 40, null);
             }
             if (undoRecord.ActionCount > 0) doc.UndoUtil.RecordEvent(undoRecord);
@@ -75,16 +72,14 @@ namespace HF_TidyCanvas.Classes
             // recipients still gets a description parameter wired from it.
             OnlyConnected = false;
             UpdateSelection();
-            List<IGH_Param> insertedParms = new List<IGH_Param>();
             GH_UndoRecord undoRecord = new GH_UndoRecord("Insert descriptions right");
             // add description output to selected parameters
-            insertedParms = InsertDescriptionRight(GetSelectedParameters(), undoRecord);
+            List<IGH_Param> insertedParms = InsertDescriptionRight(GetSelectedParameters(), undoRecord);
             OffsetParams(insertedParms, descriptionOffset);
             // add description output to all outputs of selected components
             foreach (GH_Component comp in GetSelectedComponents())
             {
-                List<IGH_Param> alignedParms = new List<IGH_Param>();
-                alignedParms = InsertDescriptionRight(comp.Params.Output, undoRecord);
+                List<IGH_Param> alignedParms = InsertDescriptionRight(comp.Params.Output, undoRecord);
                 AlignParams(comp, alignedParms, false, 40, null);
             }
             if (undoRecord.ActionCount > 0) doc.UndoUtil.RecordEvent(undoRecord);

@@ -70,7 +70,6 @@ namespace HF_TidyCanvas.Classes
            
             // Collect selected objects, separating out to components
             filteredObjects = doc.SelectedObjects().FindAll(x => (x is IGH_Component || x is IGH_Param));
-            var allObjects = doc.SelectedObjects();
             return filteredObjects;
         }
 
@@ -96,7 +95,6 @@ namespace HF_TidyCanvas.Classes
            
 
             // Take the biggest param
-            var maxWidth = parmArray.Length;
             var maxParam = parmArray[parmArray.Length - 1];
             var newPivot = maxParam.Attributes.Pivot;
             var UpBounds = maxParam.Attributes.Bounds;

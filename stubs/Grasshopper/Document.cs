@@ -114,11 +114,4 @@ namespace Grasshopper.Kernel
             ContextChanged?.Invoke(this, new GH_DocContextEventArgs(context));
         }
     }
-
-    public class GH_DocumentIO
-    {
-        public GH_DocumentIO(GH_Document document)
-        {
-        }
-    }
 }

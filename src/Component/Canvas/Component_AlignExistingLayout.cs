@@ -96,7 +96,6 @@ namespace HF_TidyCanvas.Component.Canvas
         {
             inputOf = new Dictionary<Guid, IGH_Component>();
             GH_Document doc = OnPingDocument();
-            GH_DocumentIO docIO = new GH_DocumentIO(doc);
             var components = new Dictionary<IGH_Component, float>();
 
             var inputCompList = new List<IGH_Component>();

@@ -91,10 +91,9 @@ namespace HF_TidyCanvas.Component.Canvas
             foreach (var node in nodeIndices.Keys)
             {
                 int val = nodeIndices[node];
-                var obj = node;
 
-                obj.Attributes.Pivot = new PointF(val * spacing, obj.Attributes.Pivot.Y);
-                obj.Attributes.ExpireLayout();
+                node.Attributes.Pivot = new PointF(val * spacing, node.Attributes.Pivot.Y);
+                node.Attributes.ExpireLayout();
             }
 
             Instances.ActiveCanvas.Refresh();

@@ -78,8 +78,7 @@ namespace HF_TidyCanvas.Component.Canvas
                 sourceGuidLabels = new List<string>();
                 sourceNames = new List<string>();
 
-                Dictionary<IGH_Component, float> components = new Dictionary<IGH_Component, float>();
-                components = RunRoutine();
+                Dictionary<IGH_Component, float> components = RunRoutine();
 
                 ProcessComponents(components);
 
@@ -121,7 +120,6 @@ namespace HF_TidyCanvas.Component.Canvas
 
             inputOf = new Dictionary<Guid, IGH_Component>();
             GH_Document doc = OnPingDocument();
-            GH_DocumentIO docIO = new GH_DocumentIO(doc);
 
             var inputCompList = new List<IGH_Component>();
 
@@ -154,9 +152,6 @@ namespace HF_TidyCanvas.Component.Canvas
 
                                     string s1 = Quote(comp.InstanceGuid.ToString());
                                     string s2 = Quote(source);
-
-                                    // A dot-style node label built here but not used.
-                                    string label = s1 + " [label=" + s2 + "];";
 
                                     // Index-aligned with sourceNames, giving the guid and name of
                                     // the same component.

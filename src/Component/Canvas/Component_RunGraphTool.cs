@@ -60,8 +60,7 @@ namespace HF_TidyCanvas.Component.Canvas
             // The document that holds this component is the one handed to the graph tool.
             GH_Document doc = OnPingDocument();
 
-            // The returned window is not used further here.
-            var window = HF_CanvasGraph.RunGraphTool(doc);
+            HF_CanvasGraph.RunGraphTool(doc);
         }
 
         /// <summary>

@@ -362,8 +362,7 @@ namespace AutoGraph.Component.Parameter
             {
                 // Saved documents identify this parameter by this GUID, so changing it breaks
                 // loading them.
-                Guid value = new Guid("{1F236B21-ABC9-4888-B622-98AFDF08D15F}");
-                return value;
+                return new Guid("{1F236B21-ABC9-4888-B622-98AFDF08D15F}");
             }
         }
     }

@@ -61,8 +61,7 @@ namespace AutoGraph.Component.Parameter
 			{
 				// A fixed id lets saved documents find this type again. It differs from
 				// Parameter_AG_Generic's, so the host can load both types.
-				Guid id = new Guid("{55F9BBD7-057C-4DD5-B307-4E427D95C158}");
-				return id;
+				return new Guid("{55F9BBD7-057C-4DD5-B307-4E427D95C158}");
 			}
 		}
 
@@ -206,8 +205,6 @@ namespace AutoGraph.Component.Parameter
 
 		private void renameAllRecipients(IGH_Param currParam)
 		{
-			// and recurse names
-			string myparentsname = currParam.NickName;
 			// Only description recipients are renamed, and the walk recurses down each chain of
 			// descriptions.
 			foreach (var recip in currParam.Recipients)
