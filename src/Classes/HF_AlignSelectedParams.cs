@@ -18,9 +18,9 @@ namespace HF_TidyCanvas.Classes
 
       // Selected objects are first reduced to their roots, and alignment starts only from those.
       HF_DepthFirstSearch dFS = new HF_DepthFirstSearch(HF_ParameterUtils.SelectedObjects);
-      List<IGH_DocumentObject> ngSelections = dFS.FindAllSelectedRoot();
+      List<IGH_DocumentObject> roots = dFS.FindAllSelectedRoot();
 
-      AlignSelectedParms(ngSelections);
+      AlignSelectedParms(roots);
 
     }
     /// <summary>
@@ -81,19 +81,19 @@ namespace HF_TidyCanvas.Classes
     {
       // reorder occurs within each call of AlignParams
 
-      List<IGH_Param> kv = SortRecipParamsByY(parm);
-      if(kv.Count > 0)
+      List<IGH_Param> sortedRecipients = SortRecipParamsByY(parm);
+      if(sortedRecipients.Count > 0)
       {
         // Only the nearest recipient is used. If it is a component input, the current parameter
         // moves to it; otherwise that recipient moves to the current parameter.
-        var keepParam = kv[0];
+        var keepParam = sortedRecipients[0];
 
         // Take precedence of component inputs
         if (keepParam.Kind == GH_ParamKind.input)
           AlignParams(keepParam, parm, undoRecord);
 
         else
-          AlignParams(parm, kv[0], undoRecord);
+          AlignParams(parm, sortedRecipients[0], undoRecord);
 
       }      
 

@@ -52,14 +52,14 @@ namespace HF_TidyCanvas.Classes
 
       if (menu == null) return;
 
-      ToolStripMenuItem m_tidyItem = new ToolStripMenuItem();
-      m_tidyItem.Text = "AutoGraph";
+      ToolStripMenuItem tidyItem = new ToolStripMenuItem();
+      tidyItem.Text = "AutoGraph";
 
 
 
       SetMenuItems(canvas);
-      m_tidyItem.DropDownItems.AddRange(menuItems.ToArray());
-      menu.Items.Add(m_tidyItem);
+      tidyItem.DropDownItems.AddRange(menuItems.ToArray());
+      menu.Items.Add(tidyItem);
 
       // The same items are offered to the shortcut list, so their key combinations appear there as
       // well.

@@ -271,9 +271,9 @@ namespace HF_TidyCanvas.Classes
         private PointF GetObjectCenter(IGH_DocumentObject obj)
         {
             var rect = obj.Attributes.Bounds;
-            var pivot = rect.Location;
+            var location = rect.Location;
 
-            var center = new PointF(pivot.X + rect.Width / 2, pivot.Y + rect.Height / 2);
+            var center = new PointF(location.X + rect.Width / 2, location.Y + rect.Height / 2);
             return center;
         }
         private static string GetObjectNickName(IGH_DocumentObject obj)

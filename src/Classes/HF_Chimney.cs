@@ -123,10 +123,10 @@ namespace HF_TidyCanvas.Classes
                 // A selected object with no parents counts as a target as well as any root it may
                 // be.
                 if (!parents.Any()) objs.Add(obj);
-                foreach (var down in parents)
+                foreach (var parent in parents)
                 {
                     // The object is added once, at its first parent that is a root.
-                    if (RootObjects.Contains(down))
+                    if (RootObjects.Contains(parent))
                     {
                         objs.Add(obj);
                         break;
@@ -139,9 +139,9 @@ namespace HF_TidyCanvas.Classes
 
         private void GetTargetRecipients()
         {
-            foreach (var rootObject in TargetObjects)
+            foreach (var targetObject in TargetObjects)
             {
-                TargetRecipients.AddRange(DFS.GetChildren(rootObject, false));
+                TargetRecipients.AddRange(DFS.GetChildren(targetObject, false));
             }
         }
 

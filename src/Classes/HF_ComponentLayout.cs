@@ -39,25 +39,25 @@ namespace HF_TidyCanvas.Classes
             foreach (string s in vertices)
             {
                 // Split our string away from the positional numbers
-                string[] ID = s.Split(new string[] { "," }, StringSplitOptions.None);
+                string[] splittedComa = s.Split(new string[] { "," }, StringSplitOptions.None);
 
-                if (ID.Length < 2)
+                if (splittedComa.Length < 2)
                     continue;
 
                 // s is the string we added as vertice
-                string sg = ID[0];
+                string guidString = splittedComa[0];
 
 
 
                 // Find object that represents the block by its id
-                Guid id_guid = new Guid(sg);
+                Guid id_guid = new Guid(guidString);
 
                 // Try to find our node.
 
-                List<IGH_DocumentObject> ao = new List<IGH_DocumentObject>(doc.Objects);
+                List<IGH_DocumentObject> docObjects = new List<IGH_DocumentObject>(doc.Objects);
                 // The document object list is copied for every vertex, so a lookup costs time
                 // proportional to the document size.
-                var node = ao.Find(item => item.InstanceGuid == id_guid);
+                var node = docObjects.Find(item => item.InstanceGuid == id_guid);
 
                 if (node != null)
                 {
@@ -95,7 +95,7 @@ namespace HF_TidyCanvas.Classes
                     continue;
 
                 // s is the string we added as vertice
-                string sg = splittedComa[0];
+                string guidString = splittedComa[0];
                 // The third comma part is read here, so an entry with exactly two parts passes the
                 // length check and then throws.
                 Y = (float)Convert.ToDouble(splittedComa[2]);
@@ -106,12 +106,12 @@ namespace HF_TidyCanvas.Classes
                 pt = new PointF(Y, -X);
 
                 // Find object that represents the block by its id
-                Guid id_guid = new Guid(sg);
+                Guid id_guid = new Guid(guidString);
 
                 // Try to find our node.
 
-                List<IGH_DocumentObject> ao = new List<IGH_DocumentObject>(doc.Objects);
-                var node = ao.Find(item => item.InstanceGuid == id_guid);
+                List<IGH_DocumentObject> docObjects = new List<IGH_DocumentObject>(doc.Objects);
+                var node = docObjects.Find(item => item.InstanceGuid == id_guid);
 
                 if (node != null)
                 {
@@ -188,10 +188,10 @@ namespace HF_TidyCanvas.Classes
             {
                 List<string> keys = new List<string>();
                 List<PointF> pointf = new List<PointF>();
-                List<string> guidBanks = new List<string>();
-                List<string> guidParamBanks = new List<string>();
-                List<string> descriptions = new List<string>();
-                List<string> ids = new List<string>();
+                List<string> sourceObjects = new List<string>();
+                List<string> targetObjects = new List<string>();
+                List<string> sourceParams = new List<string>();
+                List<string> targetParams = new List<string>();
 
                 string[] valuesFromKey = collection.GetValues(i);
 
@@ -205,15 +205,15 @@ namespace HF_TidyCanvas.Classes
 
                     // s is the string we added as vertice
                     string guid = splittedComa[0];
-                    // Each value needs seven comma-separated parts: guid, x, y, two bank guids,
-                    // description and id. A value with two to six parts passes the check above and
-                    // then throws.
+                    // Each value needs seven comma-separated parts: edge id, x, y, source and target
+                    // object guids, source and target parameter guids. A value with two to six
+                    // parts passes the check above and then throws.
                     float Y = (float)Convert.ToDouble(splittedComa[2]);
                     float X = (float)Convert.ToDouble(splittedComa[1]);
-                    string guidBank = splittedComa[3];
-                    string guidParamBank = splittedComa[4];
-                    string descr = splittedComa[5];
-                    string idd = splittedComa[6];
+                    string sourceObject = splittedComa[3];
+                    string targetObject = splittedComa[4];
+                    string sourceParam = splittedComa[5];
+                    string targetParam = splittedComa[6];
 
 
                     // desires location. Needs to be scaled based on existing objects
@@ -221,16 +221,16 @@ namespace HF_TidyCanvas.Classes
 
                     keys.Add(guid);
                     pointf.Add(pt);
-                    guidBanks.Add(guidBank);
-                    guidParamBanks.Add(guidParamBank);
-                    descriptions.Add(descr);
-                    ids.Add(idd);
+                    sourceObjects.Add(sourceObject);
+                    targetObjects.Add(targetObject);
+                    sourceParams.Add(sourceParam);
+                    targetParams.Add(targetParam);
 
 
                 }
 
 
-                HF_DescriptionManager.InsertDescriptionsPoints(doc, pointf, guidBanks, guidParamBanks, descriptions, ids, nodeAlignment, moveVector, insertRoutingsUndoRecord);
+                HF_DescriptionManager.InsertDescriptionsPoints(doc, pointf, sourceObjects, targetObjects, sourceParams, targetParams, nodeAlignment, moveVector, insertRoutingsUndoRecord);
             }
 
 

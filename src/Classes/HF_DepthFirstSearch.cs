@@ -217,19 +217,19 @@ namespace HF_TidyCanvas.Classes
                 bool end = false;
 
                 // True for no parents or no childrens
-                bool hasSelectedParent = true, hasSelectedChildren = true;
+                bool noSelectedParent = true, noSelectedChildren = true;
 
                 // Check if there are parent in selection
                 if (this.GetParents(obj).Any())
-                    hasSelectedParent = false;
+                    noSelectedParent = false;
 
                 // Check if there are children in selection
                 if (this.GetChildren(obj).Any())
-                    hasSelectedChildren = false;
+                    noSelectedChildren = false;
 
 
                 // Check if its in the end
-                if (!hasSelectedParent & hasSelectedChildren)
+                if (!noSelectedParent & noSelectedChildren)
                     end = true;
 
                 if (end)
@@ -261,14 +261,14 @@ namespace HF_TidyCanvas.Classes
                 bool root = false;
 
                 // True for no parents
-                bool hasSelectedParent = true;
+                bool noSelectedParent = true;
 
                 // Check if there are parent in selection
                 if (this.GetParents(obj).Any())
-                    hasSelectedParent = false;
+                    noSelectedParent = false;
 
                 // Check if its a root
-                if (hasSelectedParent)
+                if (noSelectedParent)
                     root = true;
 
                 if (root)
@@ -298,11 +298,11 @@ namespace HF_TidyCanvas.Classes
                 // False for default
                 bool root = false;
 
-                bool hasparents = !GetParents(obj).Any();
-                bool hasparentsSelectedOnly = !GetParents(obj, false).Any();
+                bool noSelectedParents = !GetParents(obj).Any();
+                bool noParents = !GetParents(obj, false).Any();
 
                 // Check if its a root
-                if (hasparents && !hasparentsSelectedOnly)
+                if (noSelectedParents && !noParents)
                     root = true;
 
                 if (root)

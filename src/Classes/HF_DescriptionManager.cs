@@ -359,8 +359,8 @@ namespace HF_TidyCanvas.Classes
                 // get the recpients prms wire Id
                 int wireId = pr.Sources.IndexOf(parm);
                 // record the undo action of the recpient removal
-                var undoRecipeintAction = new GH_WireAction(pr);
-                undoRecord.AddAction(undoRecipeintAction);
+                var undoRecipientAction = new GH_WireAction(pr);
+                undoRecord.AddAction(undoRecipientAction);
                 // remove recipient
                 pr.RemoveSource(parm);
                 // connect the new object to the recipient
@@ -395,8 +395,8 @@ namespace HF_TidyCanvas.Classes
             foreach (IGH_Param pr in prms2)
             {
                 // record the undo wire event
-                var undoRecipeintAction = new GH_WireAction(pr);
-                undoRecord.AddAction(undoRecipeintAction);
+                var undoRecipientAction = new GH_WireAction(pr);
+                undoRecord.AddAction(undoRecipientAction);
                 // get the id of the parm we are removing
                 int id = pr.Sources.IndexOf(parm);
                 // For each source, AddSource inserts it at id, and then RemoveSource drops parm.

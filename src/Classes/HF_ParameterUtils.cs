@@ -96,8 +96,8 @@ namespace HF_TidyCanvas.Classes
 
             // Take the biggest param
             var maxParam = parmArray[parmArray.Length - 1];
-            var newPivot = maxParam.Attributes.Pivot;
-            var UpBounds = maxParam.Attributes.Bounds;
+            var maxPivot = maxParam.Attributes.Pivot;
+            var maxBounds = maxParam.Attributes.Bounds;
 
             // The component edges are taken relative to its pivot, not as absolute canvas
             // positions.
@@ -119,9 +119,9 @@ namespace HF_TidyCanvas.Classes
                     // left extent are applied. Example: pivot 50, left 30, widest left 20 gives
                     // 40; widest right 80 with pivot 60 gives 20; offset 100 gives -80; component
                     // extent -40 gives -120.
-                    dif = ogPivot.X -= (ogBounds.Left - UpBounds.Left);
+                    dif = ogPivot.X -= (ogBounds.Left - maxBounds.Left);
                     // Line them up so that the far lefmost or rightmost edge of each parameter matches that of the biggest parameter
-                    dif -= UpBounds.Right - newPivot.X;            
+                    dif -= maxBounds.Right - maxPivot.X;            
                     dif += -offset;
                     dif += CompBoundsLeft;
                 }
@@ -129,8 +129,8 @@ namespace HF_TidyCanvas.Classes
                 {
                     // This mirrors the left case: the right edges are matched, and the offset and
                     // the component's right extent push the parameter outward.
-                    dif = ogPivot.X -= (ogBounds.Right - UpBounds.Right);
-                    dif -= UpBounds.Left - newPivot.X;
+                    dif = ogPivot.X -= (ogBounds.Right - maxBounds.Right);
+                    dif -= maxBounds.Left - maxPivot.X;
                     dif += offset;
                     dif += CompBoundsRight;
                 }

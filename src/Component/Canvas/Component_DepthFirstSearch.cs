@@ -59,7 +59,7 @@ namespace HF_TidyCanvas.Component.Canvas
             }
 
             int horSpacing = 0;
-            // Spacing defaults to 20 and is passed to both sorts as horizontal spacing.
+            // Spacing defaults to 20 and is passed to both sorts as their level limit.
             if (!DA.GetData(1, ref horSpacing)) { return; }
 
             HF_DepthFirstSearch hF_DepthFirstSearch = new HF_DepthFirstSearch(OnPingDocument());

@@ -147,24 +147,24 @@ namespace AutoGraph.Component.Parameter
             float transY = 0;
             float transX = deltaX;
 
-            // Despite the name, these are the downstream recipients; a new copy goes under the
-            // lowest linked description among them.
-            var mySources = this.Recipients;
-            if (mySources.Count > 0)
+            // A new copy goes under the lowest linked description among the downstream
+            // recipients.
+            var myRecipients = this.Recipients;
+            if (myRecipients.Count > 0)
             {
-                List<float> mySourceYs = new List<float>();
-                List<float> mySourceXs = new List<float>();
-                foreach(IGH_Param mySource in mySources)
+                List<float> myRecipientYs = new List<float>();
+                List<float> myRecipientXs = new List<float>();
+                foreach(IGH_Param myRecipient in myRecipients)
                 {
                     // Only recipients reporting the "EF_Data" type name count, which includes this
                     // class.
-                    if (mySource.TypeName == "EF_Data")
+                    if (myRecipient.TypeName == "EF_Data")
                     {
-                        mySourceYs.Add(mySource.Attributes.Pivot.Y);
-                        mySourceXs.Add(mySource.Attributes.Pivot.X);
+                        myRecipientYs.Add(myRecipient.Attributes.Pivot.Y);
+                        myRecipientXs.Add(myRecipient.Attributes.Pivot.X);
                     }
                 }
-                if (mySourceYs.Count == 0 || mySourceXs.Count == 0)
+                if (myRecipientYs.Count == 0 || myRecipientXs.Count == 0)
                 {
                     myY = myPt.Y;
                     myX = myPt.X + deltaX;
@@ -173,12 +173,12 @@ namespace AutoGraph.Component.Parameter
                 {
                     // X and Y are sorted separately, so the position takes the largest Y and the
                     // smallest X, possibly from different recipients.
-                    mySourceYs.Sort();
-                    mySourceXs.Sort();
-                    float myMaxY = mySourceYs[mySourceYs.Count - 1];
-                    float myMaxX = mySourceXs[0];
+                    myRecipientYs.Sort();
+                    myRecipientXs.Sort();
+                    float myMaxY = myRecipientYs[myRecipientYs.Count - 1];
+                    float myMinX = myRecipientXs[0];
                     myY = myMaxY + deltaY;
-                    myX = myMaxX;
+                    myX = myMinX;
                     // Stacking below existing copies leaves the viewport unmoved; placing to the
                     // right shifts the view by deltaX.
                     transY = 0;

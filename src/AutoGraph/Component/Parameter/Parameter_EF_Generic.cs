@@ -311,12 +311,12 @@ namespace AutoGraph.Component.Parameter
 			var shiftedMidP = new PointF(midP.X + transX, midP.Y + transY);
 			var zoom = canvas.Viewport.Zoom;
 
-			var n = new GH_NamedView();
-			n.Type = GH_NamedViewType.center;
-			n.Point = shiftedMidP;
-			n.Zoom = zoom;
+			var view = new GH_NamedView();
+			view.Type = GH_NamedViewType.center;
+			view.Point = shiftedMidP;
+			view.Zoom = zoom;
 			// Recentres on the shifted midpoint and keeps the current zoom.
-			n.SetToViewport(canvas, 100);
+			view.SetToViewport(canvas, 100);
 		}
 
 		private static IGH_Param AddParam(PointF myPt, GH_Canvas myCanvas, GH_Document grasshopperDocument)
