@@ -133,6 +133,13 @@ namespace Grasshopper.Kernel.Attributes
         protected override void Render(GH_Canvas canvas, Graphics graphics, GH_CanvasChannel channel)
         {
             base.Render(canvas, graphics, channel);
+            // A component whose last solve threw is tinted red, with the message under it.
+            var error = (Owner as GH_Component)?.RuntimeError;
+            if (error != null)
+            {
+                using (var brush = new SolidBrush(Color.FromArgb(120, Color.Red))) graphics.FillRectangle(brush, Bounds);
+                graphics.DrawString(error, SystemFonts.DefaultFont, Brushes.DarkRed, Bounds.Left, Bounds.Bottom + 2);
+            }
             foreach (var param in Owner.Params.Input) graphics.DrawString(param.NickName, SystemFonts.DefaultFont, Brushes.Black, param.Attributes.Bounds.Location);
             foreach (var param in Owner.Params.Output) graphics.DrawString(param.NickName, SystemFonts.DefaultFont, Brushes.Black, param.Attributes.Bounds.Location);
         }

@@ -54,12 +54,23 @@ namespace Grasshopper.Kernel
             m_attributes = new GH_ComponentAttributes(this);
         }
 
-        /// <summary>Clears the outputs and runs SolveInstance once on the current inputs.</summary>
+        /// <summary>The message of what the last solve threw, or null when it ran through.</summary>
+        public string RuntimeError { get; private set; }
+
+        /// <summary>Clears the outputs and runs SolveInstance once on the current inputs, keeping what it throws as the error.</summary>
         internal void Solve()
         {
             if (Locked) return;
             foreach (var output in Params.Output) output.Data.Clear();
-            SolveInstance(new DataAccess(this));
+            try
+            {
+                SolveInstance(new DataAccess(this));
+                RuntimeError = null;
+            }
+            catch (Exception exception)
+            {
+                RuntimeError = exception.Message;
+            }
         }
 
         public abstract class GH_ParamManager
